@@ -359,9 +359,9 @@ namespace BaseCode6
 									break;
 								}
 								// Customer and insurer both look up rows in the contacts table by
-								// Contacts_ID.
+								// Contacts_ID; each keeps the key in its own field.
 								tblLink = gApp._tblContacts;
-								keyFldName = "Contacts_KeyID";
+								keyFldName = Operators.CompareString(fieldName, "InsurerID", false) == 0 ? "InsurerKeyID" : "Contacts_KeyID";
 								navFldName = "Contacts_ID";
 							}
 							if (fieldValue.Length > 0)
@@ -429,7 +429,7 @@ namespace BaseCode6
 								break;
 							}
 							tblLink = gApp._tblContacts;
-							keyFldName = "Contacts_KeyID";
+							keyFldName = Operators.CompareString(fieldName, "InsurerID", false) == 0 ? "InsurerKeyID" : "Contacts_KeyID";
 							if (!isNewRecord)
 							{
 								keyID = _cFlds.GetFieldValue(keyFldName);
