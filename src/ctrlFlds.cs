@@ -16,7 +16,7 @@ namespace BaseCode6
 	internal class ctrlFlds : UserControl
 	{
 		internal objTbl _tbl;
-		private readonly Dictionary<string, Control> _ctrls = new Dictionary<string, Control>();
+		internal readonly Dictionary<string, Control> _ctrls = new Dictionary<string, Control>();
 		private readonly Dictionary<string, string> _values = new Dictionary<string, string>();
 
 		internal ctrlFlds(objTbl tbl)

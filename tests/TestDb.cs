@@ -56,11 +56,14 @@ namespace Appraisals.Tests
 			Timer timer = new Timer { Interval = 200 };
 			timer.Tick += (s, e) =>
 			{
-				Form dialog = Form.ActiveForm;
-				if (dialog != null && dialog.Modal)
+				foreach (Form dialog in Application.OpenForms)
 				{
-					timer.Dispose();
-					act(dialog);
+					if (dialog.Modal)
+					{
+						timer.Dispose();
+						act(dialog);
+						return;
+					}
 				}
 			};
 			timer.Start();
