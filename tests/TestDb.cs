@@ -21,7 +21,7 @@ namespace Appraisals.Tests
 			{
 				gBase.CloseAppObject(table);
 			}
-			string file = Path.Combine(Path.GetTempPath(), "appraisals-test-" + Guid.NewGuid().ToString("N") + ".db");
+			string file = Path.Combine(Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "appraisals-test-" + Guid.NewGuid().ToString("N"))).FullName, "data.db");
 			Assert.NotEqual("", mData.OpenDatabase(file));
 			return file;
 		}
