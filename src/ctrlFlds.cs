@@ -69,6 +69,7 @@ namespace BaseCode6
 				if (_ctrls.ContainsKey(fld))
 				{
 					_ctrls[fld].ContextMenu = new ContextMenu(new[] { new MenuItem("Color...", (s, e) => _tbl.RunToolsOption(fld, "", GetFieldValue(fld), 800, GetFieldValue("KeyID"))) });
+					_ctrls[fld].Validated += (s, e) => ShowColors();
 				}
 			}
 		}
@@ -107,8 +108,8 @@ namespace BaseCode6
 				{
 					return cbo;
 				}
-				Panel panel = new Panel { Size = new Size(width, cbo.Height) };
-				Button btn = new Button { Text = "...", Dock = DockStyle.Right, Width = 28 };
+				Panel panel = new Panel { Size = new Size(width, 26) };
+				Button btn = new Button { Text = "...", Dock = DockStyle.Right, Width = 32 };
 				btn.Click += (s, e) => EditLookup(fld);
 				cbo.Dock = DockStyle.Fill;
 				panel.Controls.Add(cbo);
