@@ -1,3 +1,4 @@
+using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using BaseCode6;
@@ -64,7 +65,7 @@ namespace Appraisals.Tests
 				TestDb.OnNextDialog(note =>
 				{
 					note.Controls.OfType<TextBox>().Single().Text = "Prefers morning calls";
-					note.Controls.OfType<Button>().Single().PerformClick();
+					TestDb.Click(note, "OK");
 				});
 				appraisals.RunToolsOption("", "Sticky Notes", "", 0, page._keyID);
 
@@ -78,6 +79,29 @@ namespace Appraisals.Tests
 				Assert.Equal("Prefers morning calls", shown);
 			}
 			Assert.Equal(customer, gBase.ReadFieldValueByKey("System_Notes", "Parent_KeyID", gBase.ReadKeyByNavigatorValue("System_Notes", "Note_Text", "Prefers morning calls", false), false));
+		}
+
+		[Fact]
+		public void AColourPickedForAValueShowsOnEveryRecordHoldingIt()
+		{
+			TestDb.Open();
+			string first = TestDb.Add("Appraisals", "Contacts_ID", "Acme - Ann", "Appraised_By", "Jane");
+			string second = TestDb.Add("Appraisals", "Contacts_ID", "Acme - Ann", "Appraised_By", "Jane");
+			string other = TestDb.Add("Appraisals", "Contacts_ID", "Acme - Ann", "Appraised_By", "Bob");
+			objAppraisal appraisals = TestDb.Table<objAppraisal>("Appraisals");
+			using (fPage page = new fPage(appraisals, true, first))
+			{
+				Control appraisedBy = page._cFlds._ctrls["Appraised_By"];
+				Color plain = appraisedBy.BackColor;
+				TestDb.OnNextDialog(dialog => TestDb.Click(dialog, "OK"));
+				appraisals.RunToolsOption("Appraised_By", "", "Jane", 800, first);
+				Color picked = appraisedBy.BackColor;
+				Assert.NotEqual(plain, picked);
+				page.ShowRecord(other);
+				Assert.Equal(plain, appraisedBy.BackColor);
+				page.ShowRecord(second);
+				Assert.Equal(picked, appraisedBy.BackColor);
+			}
 		}
 	}
 }

@@ -50,6 +50,24 @@ namespace Appraisals.Tests
 			return gBase.ReadFieldValueByKey(tableName, field, keyID, false);
 		}
 
+		/// <summary>Clicks the button captioned text, wherever it lies on the form.</summary>
+		internal static bool Click(Control parent, string text)
+		{
+			foreach (Control ctrl in parent.Controls)
+			{
+				if (ctrl is Button && ctrl.Text == text)
+				{
+					((Button)ctrl).PerformClick();
+					return true;
+				}
+				if (Click(ctrl, text))
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
 		/// <summary>Runs act on the next modal window once it is shown, then returns.</summary>
 		internal static void OnNextDialog(Action<Form> act)
 		{
