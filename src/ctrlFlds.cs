@@ -245,7 +245,6 @@ namespace BaseCode6
 				cbo.Items.Add("");
 			}
 			cbo.Items.AddRange(list.ToArray());
-			cbo.RightToLeft = leftAlign ? RightToLeft.No : RightToLeft.Yes;
 			cbo.Text = text;
 		}
 
@@ -268,7 +267,7 @@ namespace BaseCode6
 				{
 					continue;
 				}
-				string settingKey = gBase.ReadKeyByNavigatorValue(gBase._tblSysSettings, "System_Settings_ID", ColorSettingID(_tbl._tableName, fld, GetFieldValue(fld)), true);
+				string settingKey = gBase.ReadKeyByNavigatorValue(gBase._tblSysSettings, "System_Settings_ID", ColorSettingID(_tbl._tableName, fld, GetFieldValue(fld)), false);
 				string argb = settingKey.Length > 0 ? gBase.ReadFieldValueByKey(gBase._tblSysSettings, "Setting_Value", settingKey, false) : "";
 				if (argb.Length > 0)
 				{

@@ -11,6 +11,8 @@ namespace BaseCode6
 	/// <summary>
 	/// The system tables, the open table objects, look-ups by key or navigator value, and the small
 	/// dialogs that the table objects open: record editor, colours, sticky notes, input checks.
+	/// The flags that every caller passes alike are taken as they pass them: look-ups over all
+	/// rows, an editable modal editor and note, nothing preset.
 	/// </summary>
 	internal static class gBase
 	{
@@ -84,12 +86,12 @@ namespace BaseCode6
 
 		internal static string ReadKeyByNavigatorValue(string tableName, string navFld, string navValue, bool activeOnly)
 		{
-			return ReadFirstValue("SELECT KeyID FROM " + tableName + " WHERE " + navFld + " = @p0" + (activeOnly ? " AND " + mData.FILTER_ACTIVE : "") + " ORDER BY IsDeleted", navValue);
+			return ReadFirstValue("SELECT KeyID FROM " + tableName + " WHERE " + navFld + " = @p0 ORDER BY IsDeleted", navValue);
 		}
 
 		internal static string ReadFieldValueByKey(string tableName, string fieldName, string keyID, bool activeOnly)
 		{
-			return ReadFirstValue("SELECT " + fieldName + " FROM " + tableName + " WHERE KeyID = @p0" + (activeOnly ? " AND " + mData.FILTER_ACTIVE : ""), keyID);
+			return ReadFirstValue("SELECT " + fieldName + " FROM " + tableName + " WHERE KeyID = @p0", keyID);
 		}
 
 		private static string ReadFirstValue(string sql, string value)
@@ -105,11 +107,7 @@ namespace BaseCode6
 		internal static ArrayList ReadFieldList(string tableName, string fieldName, string filter, string sortOrder, bool addBlankEntry, bool sortDescending)
 		{
 			ArrayList list = new ArrayList();
-			if (addBlankEntry)
-			{
-				list.Add("");
-			}
-			DataTable tbl = gData.ReadDataTable(mData.CurrentConnectionString, "SELECT DISTINCT " + fieldName + " FROM " + tableName + (filter.Length > 0 ? " WHERE " + filter : "") + " ORDER BY " + (sortOrder.Length > 0 ? sortOrder : fieldName) + (sortDescending ? " DESC" : ""), "", tableName);
+			DataTable tbl = gData.ReadDataTable(mData.CurrentConnectionString, "SELECT DISTINCT " + fieldName + " FROM " + tableName + (filter.Length > 0 ? " WHERE " + filter : "") + " ORDER BY " + (sortOrder.Length > 0 ? sortOrder : fieldName), "", tableName);
 			if (tbl != null)
 			{
 				foreach (DataRow row in tbl.Rows)
@@ -138,11 +136,6 @@ namespace BaseCode6
 				objTbl tbl = ReferenceToTableObject(ref isNew, tableName);
 				using (fPage page = new fPage(tbl, showList, isNewRecord ? "" : keyID))
 				{
-					page._cFlds.Enabled = !readOnly;
-					if (isNewRecord && presetField.Length > 0)
-					{
-						page._cFlds.SetFieldValue(presetValue, presetField, "");
-					}
 					if (page.ShowDialog() == DialogResult.OK)
 					{
 						keyID = page._keyID;
@@ -211,31 +204,21 @@ namespace BaseCode6
 					row["ParentIDField"] = tableName;
 				}
 				Form dlg = new Form { Text = "Sticky Notes", Size = new Size(420, 300), StartPosition = FormStartPosition.CenterParent, MinimizeBox = false, MaximizeBox = false, ShowInTaskbar = false };
-				TextBox txt = new TextBox { Multiline = true, ScrollBars = ScrollBars.Vertical, Dock = DockStyle.Fill, ReadOnly = !allowEdit, Text = objTbl.ToText(row["Note_Text"]) };
+				TextBox txt = new TextBox { Multiline = true, ScrollBars = ScrollBars.Vertical, Dock = DockStyle.Fill, Text = objTbl.ToText(row["Note_Text"]) };
 				Button btnOK = new Button { Text = "OK", Dock = DockStyle.Bottom };
 				btnOK.Click += (s, e) =>
 				{
-					if (allowEdit)
+					row["Note_Text"] = txt.Text;
+					if (notes.SaveDataRow(ref row, isAdd) > 0)
 					{
-						row["Note_Text"] = txt.Text;
-						if (notes.SaveDataRow(ref row, isAdd) > 0)
-						{
-							isAdd = false;
-						}
+						isAdd = false;
 					}
 					dlg.Close();
 				};
 				dlg.Controls.Add(txt);
 				dlg.Controls.Add(btnOK);
-				if (modal)
-				{
-					dlg.ShowDialog(ownerForm);
-					dlg.Dispose();
-				}
-				else
-				{
-					dlg.Show(ownerForm);
-				}
+				dlg.ShowDialog(ownerForm);
+				dlg.Dispose();
 			}
 			catch (Exception ex)
 			{

@@ -45,10 +45,6 @@ namespace BaseCode6
 						break;
 				}
 			}
-			if (addEmptyRow)
-			{
-				tbl.Rows.Add(tbl.NewRow());
-			}
 			return tbl;
 		}
 

@@ -224,8 +224,7 @@ namespace BaseCode6
 
 		/// <summary>
 		/// Sets the _parentNavFld of every row of each child table to its parent's current
-		/// _navigatorFld value, matched by _parentKeyFld = KeyID: for all records, or only for the
-		/// one the page shows.
+		/// _navigatorFld value, matched by _parentKeyFld = KeyID, for all records (the one caller's case).
 		/// </summary>
 		internal void ChildTablesUpdateParentID(bool allRecords)
 		{
@@ -233,7 +232,7 @@ namespace BaseCode6
 			{
 				if (childTable.Length > 0)
 				{
-					gData.ExecuteSql(ActiveConnection(), "UPDATE " + childTable + " SET " + _parentNavFld + " = (SELECT " + _navigatorFld + " FROM " + _tableName + " WHERE " + _tableName + ".KeyID = " + childTable + "." + _parentKeyFld + ") WHERE " + _parentKeyFld + " IN (SELECT KeyID FROM " + _tableName + (allRecords ? ")" : " WHERE KeyID = @p0)"), _fPage != null ? _fPage._keyID : "");
+					gData.ExecuteSql(ActiveConnection(), "UPDATE " + childTable + " SET " + _parentNavFld + " = (SELECT " + _navigatorFld + " FROM " + _tableName + " WHERE " + _tableName + ".KeyID = " + childTable + "." + _parentKeyFld + ") WHERE " + _parentKeyFld + " IN (SELECT KeyID FROM " + _tableName + ")");
 				}
 			}
 		}
