@@ -440,9 +440,9 @@ namespace BaseCode6
 								// The key returned by the editor is written into the lookup field
 								// itself.
 								_cFlds.SetFieldValue(cKey, fieldName, "");
-								if (isNewRecord && fieldValue.Length > 0)
+								if (isNewRecord)
 								{
-									keyID = gBase.ReadKeyByNavigatorValue(tblLink, fieldName, fieldValue, false);
+									keyID = gBase.ReadKeyByNavigatorValue(tblLink, "Contacts_ID", cKey, false);
 									_cFlds.SetFieldValue(keyID, keyFldName, "");
 								}
 							}
@@ -459,6 +459,8 @@ namespace BaseCode6
 			catch (Exception ex)
 			{
 				ProjectData.SetProjectError(ex);
+				Exception argEx = ex;
+				gLogs.WriteToLog(ref argEx, true, "");
 				functionReturnValue = false;
 				ProjectData.ClearProjectError();
 			}

@@ -33,6 +33,18 @@ namespace Appraisals.Tests
 				appraisals.RunToolsOption("InsurerID", "", "", 200, page._keyID);
 				Assert.Equal("", fields.GetFieldValue("InsurerKeyID"));
 				Assert.Equal(customer, fields.GetFieldValue("Contacts_KeyID"));
+
+				TestDb.OnNextDialog(editor =>
+				{
+					ctrlFlds contact = ((fPage)editor)._cFlds;
+					contact.SetFieldValue("Nord", "Company_Name", "");
+					contact.SetFieldValue("Nia", "Primary_Contact", "");
+					contact.SetFieldValue("Insurer", "Contact_Type", "");
+					TestDb.Click(editor, "Save");
+				});
+				appraisals.RunToolsOption("InsurerID", "", "", 400, page._keyID);
+				Assert.Equal("Nord", TestDb.Read("Contacts", "Company_Name", fields.GetFieldValue("InsurerKeyID")));
+				Assert.Equal(customer, fields.GetFieldValue("Contacts_KeyID"));
 			}
 		}
 
