@@ -344,6 +344,8 @@ namespace BaseCode6
 			catch (Exception ex)
 			{
 				ProjectData.SetProjectError(ex);
+				Exception argEx = ex;
+				gLogs.WriteToLog(ref argEx, true, "");
 				functionReturnValue = false;
 				ProjectData.ClearProjectError();
 			}
