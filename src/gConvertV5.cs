@@ -824,8 +824,9 @@ namespace BaseCode6
                 gWait.ShowProgressBar("");
                 sourceRecs = null;
                 fieldList = null;
-                // Only the items table is closed here. The appraisals table was closed earlier,
+                // The appraisals table is closed here too, in case a failure skipped its close
                 // after its own loop.
+                gBase.CloseAppObject(gApp._tblAppraisals);
                 gBase.CloseAppObject(gApp._tblAppraisalItems);
             }
 
