@@ -97,10 +97,9 @@ namespace BaseCode6
             catch (Exception ex)
             {
                 // log it- do not display error message...
-                System.Exception excp = ex;
                 // Errors here are only logged with no message box. An exception before the summary
                 // means the user sees no count.
-                gLogs.WriteToLog(ref excp, true);
+                gLogs.WriteToLog(ref ex, true);
             }
         }
 
@@ -207,8 +206,7 @@ namespace BaseCode6
             catch (Exception ex)
             {
                 // log it... and tell the caller there was a problem...
-                System.Exception excp = ex;
-                gLogs.WriteToLog(ref excp);
+                gLogs.WriteToLog(ref ex);
                 // Rows saved before the exception stay in the database, but returning -1 drops
                 // them from the caller's total.
                 returnCount = -1;
@@ -308,8 +306,7 @@ namespace BaseCode6
             catch (Exception ex)
             {
                 // log it... and tell the caller there was a problem...
-                System.Exception excp = ex;
-                gLogs.WriteToLog(ref excp);
+                gLogs.WriteToLog(ref ex);
                 returnCount = -1;
             }
             finally
@@ -402,8 +399,7 @@ namespace BaseCode6
             catch (Exception ex)
             {
                 // log it... and tell the caller there was a problem...
-                System.Exception excp = ex;
-                gLogs.WriteToLog(ref excp);
+                gLogs.WriteToLog(ref ex);
                 returnCount = -1;
             }
             finally
@@ -560,8 +556,7 @@ namespace BaseCode6
             catch (Exception ex)
             {
                 // log it... and tell the caller there was a problem...
-                System.Exception excp = ex;
-                gLogs.WriteToLog(ref excp);
+                gLogs.WriteToLog(ref ex);
                 returnCount = -1;
             }
             finally
@@ -657,8 +652,7 @@ namespace BaseCode6
             catch (Exception ex)
             {
                 // log it... and tell the caller there was a problem...
-                System.Exception excp = ex;
-                gLogs.WriteToLog(ref excp);
+                gLogs.WriteToLog(ref ex);
                 returnCount = -1;
             }
             finally
@@ -814,8 +808,7 @@ namespace BaseCode6
             catch (Exception ex)
             {
                 // log it... and tell the caller there was a problem...
-                System.Exception excp = ex;
-                gLogs.WriteToLog(ref excp);
+                gLogs.WriteToLog(ref ex);
                 returnCount = -1;
             }
             finally

@@ -177,8 +177,7 @@ namespace BaseCode6
 			catch (Exception ex)
 			{
 				ProjectData.SetProjectError(ex);
-				Exception argEx = ex;
-				gLogs.WriteToLog(ref argEx, true, "");
+				gLogs.WriteToLog(ref ex, true, "");
 				ProjectData.ClearProjectError();
 			}
 		}
@@ -253,8 +252,7 @@ namespace BaseCode6
 			catch (Exception ex)
 			{
 				ProjectData.SetProjectError(ex);
-				Exception argEx = ex;
-				gLogs.WriteToLog(ref argEx, true, "");
+				gLogs.WriteToLog(ref ex, true, "");
 				ProjectData.ClearProjectError();
 			}
 			finally
@@ -287,8 +285,7 @@ namespace BaseCode6
 			catch (Exception ex)
 			{
 				ProjectData.SetProjectError(ex);
-				Exception argEx = ex;
-				gLogs.WriteToLog(ref argEx, true, "");
+				gLogs.WriteToLog(ref ex, true, "");
 				ProjectData.ClearProjectError();
 			}
 		}
@@ -459,8 +456,7 @@ namespace BaseCode6
 			catch (Exception ex)
 			{
 				ProjectData.SetProjectError(ex);
-				Exception argEx = ex;
-				gLogs.WriteToLog(ref argEx, true, "");
+				gLogs.WriteToLog(ref ex, true, "");
 				functionReturnValue = false;
 				ProjectData.ClearProjectError();
 			}
@@ -481,8 +477,7 @@ namespace BaseCode6
 			catch (Exception ex)
 			{
 				ProjectData.SetProjectError(ex);
-				Exception argEx = ex;
-				gLogs.WriteToLog(ref argEx, true, "");
+				gLogs.WriteToLog(ref ex, true, "");
 				functionReturnValue = false;
 				ProjectData.ClearProjectError();
 			}

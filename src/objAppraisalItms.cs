@@ -169,8 +169,7 @@ namespace BaseCode6
 			catch (Exception ex)
 			{
 				ProjectData.SetProjectError(ex);
-				Exception argEx = ex;
-				gLogs.WriteToLog(ref argEx, true, "");
+				gLogs.WriteToLog(ref ex, true, "");
 				ProjectData.ClearProjectError();
 			}
 		}
@@ -244,8 +243,7 @@ namespace BaseCode6
 			catch (Exception ex)
 			{
 				ProjectData.SetProjectError(ex);
-				Exception argEx = ex;
-				gLogs.WriteToLog(ref argEx, true, "");
+				gLogs.WriteToLog(ref ex, true, "");
 				ProjectData.ClearProjectError();
 			}
 			finally
@@ -344,8 +342,7 @@ namespace BaseCode6
 			catch (Exception ex)
 			{
 				ProjectData.SetProjectError(ex);
-				Exception argEx = ex;
-				gLogs.WriteToLog(ref argEx, true, "");
+				gLogs.WriteToLog(ref ex, true, "");
 				functionReturnValue = false;
 				ProjectData.ClearProjectError();
 			}
@@ -362,8 +359,7 @@ namespace BaseCode6
 			catch (Exception ex)
 			{
 				ProjectData.SetProjectError(ex);
-				Exception argEx = ex;
-				gLogs.WriteToLog(ref argEx, true, "");
+				gLogs.WriteToLog(ref ex, true, "");
 				functionReturnValue = false;
 				ProjectData.ClearProjectError();
 			}
