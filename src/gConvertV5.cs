@@ -113,10 +113,10 @@ namespace BaseCode6
             int returnCount = 0;
 
             // get the target table...
-            bool prjTmp = false;
+            bool newlyOpened = false;
             // A null target table leaves returnCount at 0, which the caller treats as success with
             // nothing imported.
-            objSysSettings targetTable = (objSysSettings)gBase.ReferenceToTableObject(ref prjTmp, gBase._tblSysSettings);
+            objSysSettings targetTable = (objSysSettings)gBase.ReferenceToTableObject(ref newlyOpened, gBase._tblSysSettings);
 
             string tableName = "System_Settings";
             // Rows flagged IsDeleted = 'No' are the only ones read, so soft-deleted source rows
@@ -174,8 +174,8 @@ namespace BaseCode6
                                     {
                                         // GetUpperBound returns the last index, not the length. A
                                         // list of 5 fields gives 4, and the loop runs 0 to 4.
-                                        int matchFieldCnt = fieldList.GetUpperBound(0);
-                                        for (i = 0; i <= matchFieldCnt; i++)
+                                        int lastFieldIndex = fieldList.GetUpperBound(0);
+                                        for (i = 0; i <= lastFieldIndex; i++)
                                         {
                                             // SystemDate is always cleared rather than copied, so
                                             // the value from the old database never carries over.
@@ -235,8 +235,8 @@ namespace BaseCode6
             int returnCount = 0;
 
             // get the target table...
-            bool prjTmp = false;
-            objDesign targetTable = (objDesign)gBase.ReferenceToTableObject(ref prjTmp, gBase._tblSysLabels);
+            bool newlyOpened = false;
+            objDesign targetTable = (objDesign)gBase.ReferenceToTableObject(ref newlyOpened, gBase._tblSysLabels);
 
             string tableName = "Label_Maker";
             string sqlSource = "SELECT * FROM " + tableName + " WHERE IsDeleted = 'No'";
@@ -269,8 +269,8 @@ namespace BaseCode6
                                     gWait.ShowProgressBar("Importing " + Conversions.ToString(importRec + 1) + " of " + recordCount + "...");
                                     var newRec = targetTable.CreateNewRecord(true);
 
-                                    int matchFieldCnt = fieldList.GetUpperBound(0);
-                                    for (i = 0; i <= matchFieldCnt; i++)
+                                    int lastFieldIndex = fieldList.GetUpperBound(0);
+                                    for (i = 0; i <= lastFieldIndex; i++)
                                     {
                                         switch (fieldList[i])
                                         {
@@ -331,8 +331,8 @@ namespace BaseCode6
             int returnCount = 0;
 
             // get the target table...
-            bool prjTmp = false;
-            objSysAttach targetTable = (objSysAttach)gBase.ReferenceToTableObject(ref prjTmp, gBase._tblSysAttach);
+            bool newlyOpened = false;
+            objSysAttach targetTable = (objSysAttach)gBase.ReferenceToTableObject(ref newlyOpened, gBase._tblSysAttach);
 
             string tableName = "File_Attachments";
             string sqlSource = "SELECT * FROM " + tableName + " WHERE IsDeleted = 'No'";
@@ -365,8 +365,8 @@ namespace BaseCode6
                                     gWait.ShowProgressBar("Importing " + Conversions.ToString(importRec + 1) + " of " + recordCount + "...");
                                     var newRec = targetTable.CreateNewRecord(true);
 
-                                    int matchFieldCnt = fieldList.GetUpperBound(0);
-                                    for (i = 0; i <= matchFieldCnt; i++)
+                                    int lastFieldIndex = fieldList.GetUpperBound(0);
+                                    for (i = 0; i <= lastFieldIndex; i++)
                                     {
                                         switch (fieldList[i])
                                         {
@@ -424,8 +424,8 @@ namespace BaseCode6
             int returnCount = 0;
 
             // get the target table...
-            bool prjTmp = false;
-            objContacts targetTable = (objContacts)gBase.ReferenceToTableObject(ref prjTmp, gApp._tblContacts);
+            bool newlyOpened = false;
+            objContacts targetTable = (objContacts)gBase.ReferenceToTableObject(ref newlyOpened, gApp._tblContacts);
 
             string tableName = "Address_Book";
             string sqlSource = "SELECT * FROM " + tableName + " WHERE IsDeleted = 'No'";
@@ -461,8 +461,8 @@ namespace BaseCode6
                                     // save the old keyID's... we could need them to update child tables... so they are temp values...
                                     newRec["KeyID"] = sourceRecs.Rows[importRec]["KeyID"];
 
-                                    int matchFieldCnt = fieldList.GetUpperBound(0);
-                                    for (i = 0; i <= matchFieldCnt; i++)
+                                    int lastFieldIndex = fieldList.GetUpperBound(0);
+                                    for (i = 0; i <= lastFieldIndex; i++)
                                     {
                                         switch (fieldList[i])
                                         {
@@ -580,8 +580,8 @@ namespace BaseCode6
             int returnCount = 0;
 
             // get the target table...
-            bool prjTmp = false;
-            objDesign targetTable = (objDesign)gBase.ReferenceToTableObject(ref prjTmp, gBase._tblSysNotes);
+            bool newlyOpened = false;
+            objDesign targetTable = (objDesign)gBase.ReferenceToTableObject(ref newlyOpened, gBase._tblSysNotes);
 
             string tableName = "Sticky_Notes";
             string sqlSource = "SELECT * FROM " + tableName + " WHERE IsDeleted = 'No'";
@@ -614,8 +614,8 @@ namespace BaseCode6
                                     gWait.ShowProgressBar("Importing " + Conversions.ToString(importRec + 1) + " of " + recordCount + "...");
                                     var newRec = targetTable.CreateNewRecord(true);
 
-                                    int matchFieldCnt = fieldList.GetUpperBound(0);
-                                    for (i = 0; i <= matchFieldCnt; i++)
+                                    int lastFieldIndex = fieldList.GetUpperBound(0);
+                                    for (i = 0; i <= lastFieldIndex; i++)
                                     {
                                         switch (fieldList[i])
                                         {
@@ -677,8 +677,8 @@ namespace BaseCode6
             int returnCount = 0;
 
             // get the target table...
-            bool prjTmp = false;
-            objAppraisal targetTable = (objAppraisal)gBase.ReferenceToTableObject(ref prjTmp, gApp._tblAppraisals);
+            bool newlyOpened = false;
+            objAppraisal targetTable = (objAppraisal)gBase.ReferenceToTableObject(ref newlyOpened, gApp._tblAppraisals);
 
             string tableName = "Appraisals";
             string sqlSource = "SELECT * FROM " + tableName + " WHERE IsDeleted = 'No'";
@@ -713,8 +713,8 @@ namespace BaseCode6
                                 // same appraisal.
                                 newRec["KeyID"] = sourceRecs.Rows[importRec]["KeyID"];
 
-                                int matchFieldCnt = fieldList.GetUpperBound(0);
-                                for (i = 0; i <= matchFieldCnt; i++)
+                                int lastFieldIndex = fieldList.GetUpperBound(0);
+                                for (i = 0; i <= lastFieldIndex; i++)
                                 {
                                     switch (fieldList[i])
                                     {
@@ -757,7 +757,7 @@ namespace BaseCode6
                 gBase.CloseAppObject(gApp._tblAppraisals);
 
                 // find all fields common to both..
-                objAppraisalItms targetTable2 = (objAppraisalItms)gBase.ReferenceToTableObject(ref prjTmp, gApp._tblAppraisalItems);
+                objAppraisalItms targetTable2 = (objAppraisalItms)gBase.ReferenceToTableObject(ref newlyOpened, gApp._tblAppraisalItems);
                 // The appraisals table object is released before the items table is opened, so
                 // only one of the two is open at a time.
                 tableName = "Appraisal_Items";
@@ -788,10 +788,10 @@ namespace BaseCode6
                                 // fields.
                                 newRec["KeyID"] = sourceRecs.Rows[importRec]["KeyID"];
 
-                                int matchFieldCnt = fieldList.GetUpperBound(0);
+                                int lastFieldIndex = fieldList.GetUpperBound(0);
                                 // This loop has no braces, so only the assignment repeats and the
                                 // save below runs once for each row.
-                                for (i = 0; i <= matchFieldCnt; i++)
+                                for (i = 0; i <= lastFieldIndex; i++)
                                     newRec[fieldList[i]] = sourceRecs.Rows[importRec][fieldList[i]];
 
                                 // save the record... 
