@@ -292,7 +292,7 @@ namespace BaseCode6
 
 		/// <summary>
 		/// Handles toolbar buttons by caption first, and only when no caption matches does it
-		/// dispatch on ctrlAction. Exceptions are swallowed without logging.
+		/// dispatch on ctrlAction. Exceptions are logged.
 		/// </summary>
 		internal override bool RunToolsOption(string fieldName, string buttonText, string fieldValue, int ctrlAction = 0, string currentKeyID = "")
 		{
@@ -310,11 +310,11 @@ namespace BaseCode6
 					string strKeyID = _cFlds.GetFieldValue("Contacts_KeyID");
 					if (strKeyID.Length > 0)
 					{
-						Form argForm = _fPage;
-						gBase.ShowSystemNote(ref argForm, strKeyID, _tableNameEx, true, true);
+						Form ownerForm = _fPage;
+						gBase.ShowSystemNote(ref ownerForm, strKeyID, _tableNameEx, true, true);
 						// ShowSystemNote takes the form by ref, so the possibly replaced form is
 						// cast back into _fPage.
-						_fPage = (fPage)argForm;
+						_fPage = (fPage)ownerForm;
 					}
 				}
 				else
@@ -431,15 +431,15 @@ namespace BaseCode6
 							{
 								keyID = _cFlds.GetFieldValue(keyFldName);
 							}
-							string cKey = gBase.AddEditRecord(ref keyID, isNewRecord, false, false, tblLink, "", "");
-							if (cKey.Length > 0)
+							string navValue = gBase.AddEditRecord(ref keyID, isNewRecord, false, false, tblLink, "", "");
+							if (navValue.Length > 0)
 							{
-								// The key returned by the editor is written into the lookup field
-								// itself.
-								_cFlds.SetFieldValue(cKey, fieldName, "");
+								// The contact's navigator value returned by the editor is written
+								// into the lookup field itself.
+								_cFlds.SetFieldValue(navValue, fieldName, "");
 								if (isNewRecord)
 								{
-									keyID = gBase.ReadKeyByNavigatorValue(tblLink, "Contacts_ID", cKey, false);
+									keyID = gBase.ReadKeyByNavigatorValue(tblLink, "Contacts_ID", navValue, false);
 									_cFlds.SetFieldValue(keyID, keyFldName, "");
 								}
 							}

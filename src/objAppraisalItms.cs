@@ -265,7 +265,7 @@ namespace BaseCode6
 
 		/// <summary>
 		/// Only the parent lookup (actions 200 and 300) and the color dialog (action 800) do any
-		/// work here. Exceptions are swallowed without logging.
+		/// work here. Exceptions are logged.
 		/// </summary>
 		internal override bool RunToolsOption(string fieldName, string buttonText, string fieldValue, int ctrlAction = 0, string currentKeyID = "")
 		{
