@@ -212,7 +212,6 @@ namespace BaseCode6
 			string[] fC = _fldControls.Split('|');
 			try
 			{
-				string strFltr = mData.FILTER_ACTIVE;
 				string strFld = "";
 				bool blnSpecialFld = true;
 				bool blnLeftAlign = true;
@@ -389,11 +388,10 @@ namespace BaseCode6
 						// Contact_Type.
 						case 300:
 						{
-							string strFltr = mData.FILTER_ACTIVE;
 							ArrayList cl = null;
 							if (Operators.CompareString(fieldName, _parentNavFld, false) == 0)
 							{
-								cl = gBase.ReadFieldList(_parentTable, fieldName, strFltr, "", false, false);
+								cl = gBase.ReadFieldList(_parentTable, fieldName, mData.FILTER_ACTIVE, "", false, false);
 							}
 							else if (Operators.CompareString(fieldName, "Contacts_ID", false) == 0)
 							{

@@ -204,7 +204,6 @@ namespace BaseCode6
 			string[] fC = _fldControls.Split('|');
 			try
 			{
-				string strFltr = mData.FILTER_ACTIVE;
 				string strFld = "";
 				bool blnSpecialFld = true;
 				bool blnLeftAlign = true;
@@ -319,13 +318,12 @@ namespace BaseCode6
 					// field is ignored.
 					case 300:
 					{
-						string strFltr = mData.FILTER_ACTIVE;
 						ArrayList cl = null;
 						if (Operators.CompareString(fieldName, _parentNavFld, false) != 0)
 						{
 							break;
 						}
-						cl = gBase.ReadFieldList(_parentTable, fieldName, strFltr, "", false, false);
+						cl = gBase.ReadFieldList(_parentTable, fieldName, mData.FILTER_ACTIVE, "", false, false);
 						_cFlds.FillComboListBox(cl, fieldName, true, true);
 						cl.Clear();
 						break;
